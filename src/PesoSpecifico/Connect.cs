@@ -319,8 +319,8 @@ namespace PesoSpecifico
 			FunzioniGeneriche.stringaMisura_Volume[4] = att.DammiStringa(74);
 			FunzioniGeneriche.stringaMisura_Volume[5] = att.DammiStringa(74);
 			FunzioniGeneriche.stringaMisura_Volume[6] = att.DammiStringa(72);
-			FunzioniGeneriche.stringaMisura_Volume[6] = att.DammiStringa(71);
-			FunzioniGeneriche.stringaMisura_Volume[6] = att.DammiStringa(71);
+			FunzioniGeneriche.stringaMisura_Volume[7] = att.DammiStringa(75);
+			FunzioniGeneriche.stringaMisura_Volume[8] = att.DammiStringa(70);
 
 			if (MESSAGGI_DEBUG)
 				MessageBox.Show("106 - Setta Lingua - Exit");
@@ -410,6 +410,15 @@ namespace PesoSpecifico
             bottone.Caption = att.DammiStringa(6) + " !";
 
             idBottone_Calcola = idNuova;
+        }
+
+        // Eventi del programma ospite
+        private void HookEventi()
+        {
+            spinfireProApp.CommandBarExecute += spinfireProApp_CommandBarExecute;
+            spinfireProApp.ItemPick += spinfireProApp_ItemPick;
+            spinfireProApp.ItemSelect += Gestore_ItemSelect;
+            spinfireProApp.RClickAction += Gestore_RClickAction;
         }
 		// Evento del bottone
         private void spinfireProApp_CommandBarExecute(int id)

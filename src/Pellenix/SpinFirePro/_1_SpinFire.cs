@@ -1,8 +1,7 @@
 /*
  * Declares the viewer's COM command-bar, event and reader-document types so the plugin can call
- * into the viewer. TypeIdentifier marks each type as type-equivalent to any other declaration with
- * the same GUID, or the same scope and name, so the runtime treats it as one type with the
- * viewer's own. The Guid attributes give the interface IDs the viewer must recognise. A collection
+ * into the viewer. They are declared here rather than embedded from the viewer's interop assembly,
+ * so that a managed host, such as the stand-in viewer, can implement them. The Guid attributes give the interface IDs the viewer must recognise. A collection
  * of controls hands out items typed as the base control interface, and the button and popup
  * interfaces derive from it. DispId values and marshaling attributes must match the viewer's type
  * library for calls to reach the right members.
@@ -19,7 +18,6 @@ using System.Runtime.InteropServices;
 namespace Pellenix.SpinFirePro
 {
     // declaration Pellenix.SpinFirePro.SFControlType
-    [global::System.Runtime.InteropServices.TypeIdentifierAttribute("58CA6DF4-3387-49CD-B395-8BD7DD8EE96D", "Pellenix.SpinFirePro.SFControlType")]
     public enum SFControlType
     {
         /// <summary>
@@ -31,7 +29,6 @@ namespace Pellenix.SpinFirePro
     } // end enum SFControlType
 
     // declaration Pellenix.SpinFirePro.SFButtonStyle
-    [global::System.Runtime.InteropServices.TypeIdentifierAttribute("58CA6DF4-3387-49CD-B395-8BD7DD8EE96D", "Pellenix.SpinFirePro.SFButtonStyle")]
     public enum SFButtonStyle
     {
         sfStyleButtonDefault = 0,
@@ -46,7 +43,6 @@ namespace Pellenix.SpinFirePro
     // declaration Pellenix.SpinFirePro.ISFCommandBarButton
     [global::System.Runtime.InteropServices.ComImport]
     [global::System.Runtime.InteropServices.Guid("DD6EBEE8-14D0-11DA-B3A4-0013D4071C31")]
-    [TypeIdentifier()]
     public interface ISFCommandBarButton : ISFCommandBarControl
     {
         /// <summary>
@@ -87,7 +83,6 @@ namespace Pellenix.SpinFirePro
     // declaration Pellenix.SpinFirePro.ISFCommandBarControls
     [global::System.Runtime.InteropServices.ComImport]
     [global::System.Runtime.InteropServices.Guid("DD6EBEE6-14D0-11DA-B3A4-0013D4071C31")]
-    [TypeIdentifier()]
     public interface ISFCommandBarControls : IEnumerable
     {
         /// <summary>
@@ -121,7 +116,6 @@ namespace Pellenix.SpinFirePro
     // declaration Pellenix.SpinFirePro.ISFCommandBarControl
     [global::System.Runtime.InteropServices.ComImport]
     [global::System.Runtime.InteropServices.Guid("DD6EBEE7-14D0-11DA-B3A4-0013D4071C31")]
-    [TypeIdentifier()]
     public interface ISFCommandBarControl
     {
         bool BeginGroup
@@ -157,7 +151,6 @@ namespace Pellenix.SpinFirePro
     // declaration Pellenix.SpinFirePro.ISFCommandBarPopup
     [global::System.Runtime.InteropServices.ComImport]
     [global::System.Runtime.InteropServices.Guid("DD6EBEE9-14D0-11DA-B3A4-0013D4071C31")]
-    [TypeIdentifier()]
     public interface ISFCommandBarPopup : ISFCommandBarControl
     {
         SFCommandBar CommandBar
@@ -170,11 +163,9 @@ namespace Pellenix.SpinFirePro
     }
 
     // declaration Pellenix.SpinFirePro._ISFApplicationEvents_CommandBarExecuteEventHandler
-    [global::System.Runtime.InteropServices.TypeIdentifierAttribute("58CA6DF4-3387-49CD-B395-8BD7DD8EE96D", "Pellenix.SpinFirePro._ISFApplicationEvents_CommandBarExecuteEventHandler")]
     public delegate void _ISFApplicationEvents_CommandBarExecuteEventHandler([System.Runtime.InteropServices.InAttribute()] int ctrlID);
 
     // declaration Pellenix.SpinFirePro.SFProItemType
-    [global::System.Runtime.InteropServices.TypeIdentifierAttribute("58CA6DF4-3387-49CD-B395-8BD7DD8EE96D", "Pellenix.SpinFirePro.SFProItemType")]
     public enum SFProItemType
     {
         /// <summary>
@@ -194,18 +185,15 @@ namespace Pellenix.SpinFirePro
     } // end enum SFProItemType
 
     // declaration Pellenix.SpinFirePro._ISFApplicationEvents_ItemPickEventHandler
-    [TypeIdentifier("58CA6DF4-3387-49CD-B395-8BD7DD8EE96D", "Pellenix.SpinFirePro._ISFApplicationEvents_ItemPickEventHandler")]
     public delegate void _ISFApplicationEvents_ItemPickEventHandler([In] SFProItemType ItemType, [In] [MarshalAs(UnmanagedType.BStr)] string itemID);
 
     // declaration Pellenix.SpinFirePro._ISFApplicationEvents_ItemSelectEventHandler
-    [TypeIdentifier("58CA6DF4-3387-49CD-B395-8BD7DD8EE96D", "Pellenix.SpinFirePro._ISFApplicationEvents_ItemSelectEventHandler")]
     public delegate void _ISFApplicationEvents_ItemSelectEventHandler([In] SFProItemType ItemType, [In] [MarshalAs(UnmanagedType.BStr)] string itemID);
 
 
     // declaration Pellenix.SpinFirePro.ISFReaderDocument
     [global::System.Runtime.InteropServices.ComImport]
     [global::System.Runtime.InteropServices.Guid("B5805FAB-FDB6-425C-9076-260430E189F9")]
-    [TypeIdentifier()]
     [DefaultMember("Name")]
     public interface ISFReaderDocument
     {

@@ -5,7 +5,6 @@ using System.Runtime.InteropServices;
 namespace Pellenix.XView3D
 {
 	[ComImport]
-	[TypeIdentifier]
 	[Guid("44E6CD9A-C0D1-40E2-B016-59D288D0598F")]
 	public interface ISF_Node
 	{

@@ -4,7 +4,6 @@ using System.Runtime.InteropServices;
 namespace Pellenix.XView3D
 {
 	[ComImport]
-	[TypeIdentifier]
 	[Guid("D17F85F5-5AAE-4002-8770-D90DA916936F")]
 	public interface ISF_Point
 	{
