@@ -88,15 +88,17 @@ namespace PesoSpecifico.Tests
             Viewer.Settings();
             ViewerForm viewer = Viewer.Open();
 
+            string[] shown = null;
             Viewer.Messages(() => viewer.ClickButton(1), dialog =>
             {
                 TextBox[] boxes = dialog.Controls.OfType<TextBox>().ToArray();
-                Assert.Equal(new[] { "Steel", "7.85" }, boxes.Select(b => b.Text));
+                shown = boxes.Select(b => b.Text).ToArray();
                 boxes[0].Text = "Aluminium";
                 boxes[1].Text = "2.7";
                 ((Button)dialog.AcceptButton).PerformClick();
             });
 
+            Assert.Equal(new[] { "Steel", "7.85" }, shown);
             ISFCommandBarPopup menu = (ISFCommandBarPopup)viewer.App.CommandBars[1].Controls[1];
             Assert.Equal("Material : Aluminium", menu.CommandBar.Controls[1].Caption);
             Assert.Equal("Material : Aluminium", viewer.App.CommandBars[2].Controls[1].Caption);
