@@ -420,6 +420,7 @@ namespace PesoSpecifico
             spinfireProApp.ItemSelect += Gestore_ItemSelect;
             spinfireProApp.RClickAction += Gestore_RClickAction;
         }
+
 		// Evento del bottone
         private void spinfireProApp_CommandBarExecute(int id)
         {

@@ -1,10 +1,10 @@
 /*
  * Declares the viewer's COM command-bar, event and reader-document types so the plugin can call
  * into the viewer. They are declared here rather than embedded from the viewer's interop assembly,
- * so that a managed host, such as the stand-in viewer, can implement them. The Guid attributes give the interface IDs the viewer must recognise. A collection
- * of controls hands out items typed as the base control interface, and the button and popup
- * interfaces derive from it. DispId values and marshaling attributes must match the viewer's type
- * library for calls to reach the right members.
+ * so that a managed host, such as the stand-in viewer, can implement them. The Guid attributes give
+ * the interface IDs the viewer must recognise. A collection of controls hands out items typed as
+ * the base control interface, and the button and popup interfaces derive from it. DispId values and
+ * marshaling attributes must match the viewer's type library for calls to reach the right members.
  */
 using System;
 using System.Collections;
