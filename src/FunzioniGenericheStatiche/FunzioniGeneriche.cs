@@ -169,6 +169,7 @@ namespace FunzioniGenericheStatiche
                 // CreateSubKey opens the key when it already exists and creates it otherwise, so
                 // this also works on a first run.
                 key.SetValue("DBPath", dbDaUsare);
+                key.Close();
 
                 strVal = dbDaUsare;
             } // fine if	

@@ -119,6 +119,7 @@ namespace PesoSpecifico
 
                 fullpath = FunzioniGeneriche.DammiPathDatabase();
                 x.SetValue("DBPath", fullpath);
+                x.Close();
 
                 pathIniMVC = Path.Combine(fullpath, "GestPesi.ini");
             }
@@ -431,6 +432,8 @@ namespace PesoSpecifico
             {
                 // Calcola ....
 				ISFReaderDocument doc = spinfireProApp.ActiveDocument as ISFReaderDocument;
+				if ( doc == null ) // Nessun documento aperto: niente da pesare
+					return;
 				xview = doc.GetViewerObject() as XView;
 				xview.PickingType ( "NONE" ); // Non permettiamo al calcolo di essere preceduto dalla selezione del punto di referenza
 
@@ -690,8 +693,11 @@ namespace PesoSpecifico
                 {
                     // Form aperto
 					ISFReaderDocument doc = spinfireProApp.ActiveDocument as ISFReaderDocument;
-					xview = doc.GetViewerObject() as XView;
-					xview.PickingType ( "NONE" ); // Non permettiamo al calcolo di essere preceduto dalla selezione del punto di referenza
+					if ( doc != null ) // Il materiale si cambia anche senza documento aperto
+					{
+						xview = doc.GetViewerObject() as XView;
+						xview.PickingType ( "NONE" ); // Non permettiamo al calcolo di essere preceduto dalla selezione del punto di referenza
+					}
 
 					frmParametriPesoSpecifico frm = new frmParametriPesoSpecifico();
                     frm.m_PesoSpecSel_Valore = PesoSpecificoAttuale_Valore;

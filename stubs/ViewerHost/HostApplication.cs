@@ -13,7 +13,7 @@ namespace ViewerHost
 {
     public class HostApplication : Pellenix.SpinFirePro.Application, SFCommandBars
     {
-        private readonly SceneDocument document;
+        private SceneDocument document;
         private readonly List<CommandBar> bars = new List<CommandBar>();
         private int lastID = 1000;
 
@@ -36,6 +36,14 @@ namespace ViewerHost
         }
 
         public object ActiveDocument => document;
+
+        /// <summary>
+        /// Closes the document; the viewer then has no active document.
+        /// </summary>
+        public void CloseDocument()
+        {
+            document = null;
+        }
 
         public event _ISFApplicationEvents_CommandBarExecuteEventHandler CommandBarExecute;
         public event _ISFApplicationEvents_ItemPickEventHandler ItemPick;

@@ -2,7 +2,8 @@
  * Stand-in for the viewer's window: it reads the scene file named on the command line, loads the
  * add-in PesoSpecifico.Connect as the viewer does and unloads it when the window closes. The window
  * lists the parts and the markup notes; a right click on a part is the viewer's right-click action
- * on it, a left click selects it or, while picking points, picks the centre of its box.
+ * on it, a left click selects it or, while picking points, picks the centre of its box. The menu's
+ * Close closes the document.
  */
 using System;
 using System.Windows.Forms;
@@ -45,6 +46,11 @@ namespace ViewerHost
             };
             Controls.AddRange(new Control[] { parts, notes, toolbar, menu });
             MainMenuStrip = menu;
+            menu.Items.Add("Close", null, (sender, e) =>
+            {
+                App.CloseDocument();
+                parts.Items.Clear();
+            });
 
             Array custom = new object[0];
             AddIn.OnConnection(App, ext_ConnectMode.ext_cm_Startup, AddIn, ref custom);

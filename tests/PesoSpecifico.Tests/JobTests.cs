@@ -109,6 +109,19 @@ namespace PesoSpecifico.Tests
         }
 
         [Fact]
+        public void WithNoDocumentComputeDoesNothingAndTheMaterialDialogOpens()
+        {
+            Viewer.Settings();
+            ViewerForm viewer = Viewer.Open();
+            viewer.App.CloseDocument();
+
+            Assert.Empty(Viewer.Messages(() => viewer.ClickButton(2)));
+            string title = null;
+            Viewer.Messages(() => viewer.ClickButton(1), dialog => { title = dialog.Text; dialog.Close(); });
+            Assert.Equal("Weight calculator", title);
+        }
+
+        [Fact]
         public void ClosingTheViewerUnloadsTheAddIn()
         {
             Viewer.Settings();
