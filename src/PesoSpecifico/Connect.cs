@@ -76,8 +76,8 @@ namespace PesoSpecifico
 
 
             // Salviamo il percorso dell'esegubile
-			string spinfireExe = this.GetType().Module.FullyQualifiedName;
-			Folder_Eseguibile = Path.GetDirectoryName(spinfireExe);
+			string plugPath = this.GetType().Module.FullyQualifiedName;
+			Folder_Eseguibile = Path.GetDirectoryName(plugPath);
 
 
 			if ( MESSAGGI_DEBUG )
@@ -98,8 +98,7 @@ namespace PesoSpecifico
 				MessageBox.Show("4c - OnStartupConnect");
 
 
-			string commonPath = Application.CommonAppDataPath;
-			string fullpath = commonPath;
+			string fullpath = Application.CommonAppDataPath;
 			string pathIniMVC = Path.Combine ( fullpath, "GestPesi.ini" );
 
             if (File.Exists(pathIniMVC) == false)
@@ -114,12 +113,12 @@ namespace PesoSpecifico
                 );
                 
 
-                RegistryKey x = Registry.CurrentUser;
-                x = x.CreateSubKey("Software\\Norvotra\\WeightCalculus");
+                RegistryKey key = Registry.CurrentUser;
+                key = key.CreateSubKey("Software\\Norvotra\\WeightCalculus");
 
                 fullpath = FunzioniGeneriche.DammiPathDatabase();
-                x.SetValue("DBPath", fullpath);
-                x.Close();
+                key.SetValue("DBPath", fullpath);
+                key.Close();
 
                 pathIniMVC = Path.Combine(fullpath, "GestPesi.ini");
             }
@@ -201,8 +200,6 @@ namespace PesoSpecifico
 
             ImpostazioniLingua.Linguaggio att = new ImpostazioniLingua.Linguaggio();
 
-            string plugPath = this.GetType().Module.FullyQualifiedName;
-
 			// Quale è la lingua corrente?
 			// Unknown 0
 			//English 1033
@@ -228,7 +225,7 @@ namespace PesoSpecifico
 
 			if (MESSAGGI_DEBUG)
 				MessageBox.Show("101 - Setta Lingua");
-			int linguaggioSpinFire = Convert.ToInt32 ( spinfireProApp.Language );
+			int linguaggioSpinFire = spinfireProApp.Language;
 			linguaggioSpinFire = 1033; // English
             String commonPath = Application.CommonAppDataPath;
 			string fullpath = Application.StartupPath;
@@ -330,9 +327,7 @@ namespace PesoSpecifico
 		private void CreaBottoni()
 		{
 			// Leggo il materiale corrente, .....
-			string commonPath = Application.CommonAppDataPath;
-			string fullpath = commonPath;
-			string pathIniMVC = Path.Combine ( fullpath, "GestPesi.ini" );
+			string pathIniMVC = Path.Combine ( Application.CommonAppDataPath, "GestPesi.ini" );
 
 			// Se il linguaggio è cambiato riabilito
 			IniStructure iniMVC = IniStructure.ReadIni ( pathIniMVC );
@@ -441,12 +436,8 @@ namespace PesoSpecifico
 				if ( PesoSpecificoAttuale_Valore > 0 )
 				{
 					// Leggo ogni volta per avere punto di riferimento e precisione corretta
-					string spinfireExe = this.GetType().Module.FullyQualifiedName;
-
 					#region leggi ini globale
-					string commonPath = Application.CommonAppDataPath;
-					string fullpath = commonPath;
-					string pathIniMVC = Path.Combine ( fullpath, "GestPesi.ini" );
+					string pathIniMVC = Path.Combine ( Application.CommonAppDataPath, "GestPesi.ini" );
 					IniStructure iniMVC = IniStructure.ReadIni ( pathIniMVC );
 
 					int richiesta = Convert.ToInt32 ( iniMVC.GetValue ( "SETTINGS", "RefPoint" ) );
@@ -564,7 +555,7 @@ namespace PesoSpecifico
                         int mark_mat = Convert.ToInt32 ( iniMVC.GetValue ( "SETTINGS", "MarkUp_Mat" ) );
                         int mark_pText = Convert.ToInt32 ( iniMVC.GetValue ( "SETTINGS", "MarkUp_PartName" ) );
 
-                        string stringaMy = "";
+                        string stringaTesto = "";
                         string stringaX = "";
 
                         if (mark_pText == 1)
@@ -577,10 +568,10 @@ namespace PesoSpecifico
                         
                         if (mark_mat == 1)
                         {
-							stringaMy += att.DammiStringa(24);
-                            stringaMy += " : ";
-                            stringaMy += PesoSpecificoAttuale_Nome;                            
-                            stringaMy += " \n ";
+							stringaTesto += att.DammiStringa(24);
+                            stringaTesto += " : ";
+                            stringaTesto += PesoSpecificoAttuale_Nome;                            
+                            stringaTesto += " \n ";
                         }
 
                         string pesoStr = peso.ToString("F2",usprovider);
@@ -597,7 +588,7 @@ namespace PesoSpecifico
                             }
                         }
 
-                        stringaMy += (att.DammiStringa(45) + " : " + pesoStr + " " +
+                        stringaTesto += (att.DammiStringa(45) + " : " + pesoStr + " " +
                             FunzioniGeneriche.stringaMisura_Peso[FunzioniGeneriche.unitaMisura - 1]);
 
                         #region visualizzazione peso
@@ -622,7 +613,7 @@ namespace PesoSpecifico
                         {
                             case 0:
 
-                                MessageBox.Show(volumeInformazione + " \n- " + stringaMy + " \n\n- " + stringaX,
+                                MessageBox.Show(volumeInformazione + " \n- " + stringaTesto + " \n\n- " + stringaX,
                                             FunzioniGeneriche.NorvotraWeight,
                                             FunzioniGeneriche.buttonTypeOK,
                                             FunzioniGeneriche.iconTypeInfo
@@ -630,26 +621,26 @@ namespace PesoSpecifico
                                 break;
 
                             case 1: // Markup
-                                Pellenix.mg.SF_MarkupNote my = (Pellenix.mg.SF_MarkupNote) xview.SceneCreateMarkup ( "Note" ); 
-                                my.SetText ( stringaMy ); 
-                                my.SetXText ( stringaX );
-                                my.SetPoint ( centX, centY, centZ );
-                                my.SetPosition(xmin, ymin, zmin);
-                                my.StayFront = true;								
-								xview.SceneInsertMarkup(my);
+                                Pellenix.mg.SF_MarkupNote nota = (Pellenix.mg.SF_MarkupNote) xview.SceneCreateMarkup ( "Note" ); 
+                                nota.SetText ( stringaTesto ); 
+                                nota.SetXText ( stringaX );
+                                nota.SetPoint ( centX, centY, centZ );
+                                nota.SetPosition(xmin, ymin, zmin);
+                                nota.StayFront = true;								
+								xview.SceneInsertMarkup(nota);
                                 break;
 
                             case 2:
-                                Pellenix.mg.SF_MarkupNote my2 = (Pellenix.mg.SF_MarkupNote) xview.SceneCreateMarkup ( "Note" ); 
-                                my2.SetText ( stringaMy );
-                                my2.SetXText ( stringaX );
-                                my2.SetPoint ( centX, centY, centZ );
-                                my2.SetPosition(xmin, ymin, zmin);
-                                my2.StayFront = true;
+                                Pellenix.mg.SF_MarkupNote nota2 = (Pellenix.mg.SF_MarkupNote) xview.SceneCreateMarkup ( "Note" ); 
+                                nota2.SetText ( stringaTesto );
+                                nota2.SetXText ( stringaX );
+                                nota2.SetPoint ( centX, centY, centZ );
+                                nota2.SetPosition(xmin, ymin, zmin);
+                                nota2.StayFront = true;
                                 // Aggiungo il markup
-                                xview.SceneInsertMarkup(my2);
+                                xview.SceneInsertMarkup(nota2);
 
-                                MessageBox.Show(volumeInformazione  + " \n- " + stringaMy,
+                                MessageBox.Show(volumeInformazione  + " \n- " + stringaTesto,
                                             FunzioniGeneriche.NorvotraWeight,
                                             FunzioniGeneriche.buttonTypeOK,
                                             FunzioniGeneriche.iconTypeInfo
@@ -711,14 +702,13 @@ namespace PesoSpecifico
                         PesoSpecificoAttuale_Nome = frm.m_PesoSpecSel_Quale;
 
                         // id bottone di FormPeso
-                        SFCommandBar uu = spinfireProApp.CommandBars[2];
-                        SFCommandBarControls controlli = uu.Controls;
+                        SFCommandBar CommandBarCostruzioni = spinfireProApp.CommandBars[2];
+                        SFCommandBarControls controlli = CommandBarCostruzioni.Controls;
                         for (int i = 1; i <= controlli.Count; i++)
                         {
                             ISFCommandBarControl tButt = controlli[i];
                             if (tButt.ID == idBottone_FormPeso)
                             {
-                                string buttonC = tButt.Caption;
                                 ISFCommandBarButton bottone = (ISFCommandBarButton)tButt;
                                 bottone.Picture = Path.Combine ( Folder_Eseguibile, "icon2.ico" );
                                 bottone.Style = SFButtonStyle.sfStyleButtonCaptionAndIcon;
@@ -733,7 +723,6 @@ namespace PesoSpecifico
                             ISFCommandBarPopup tmpPopup = (ISFCommandBarPopup)spinfireProApp.CommandBars[1].Controls[i];
                             for (int k = 1; k <= tmpPopup.CommandBar.Controls.Count; k++)
                             {
-                                string buttonC = tmpPopup.CommandBar.Controls[k].Caption;
                                 if (tmpPopup.CommandBar.Controls[k].ID == idMenu_FormPeso)
                                 {
                                     tmpPopup.CommandBar.Controls[k].Caption = att.DammiStringa(5) + " : " + PesoSpecificoAttuale_Nome;
@@ -850,7 +839,7 @@ namespace PesoSpecifico
                     double precisione, int tipoNodoSelezionato, ref string NomeNodo, ref bool trovatoNodo, ref string NomeAssembly , ref bool trovatoAssembly,
             int VersioneCalcolo)
         {
-            double apprezzamento = 0.00;
+            double volume = 0.00;
             trovatoNodo = false;
             if (node.IsAssembly())
             {
@@ -860,7 +849,7 @@ namespace PesoSpecifico
                 for ( int i = 1; i <= nbChildren; i++ ) 
                 {
                     tempNode = node[i] as ISF_Node;
-	                apprezzamento += ComputeVolume ( tempNode, ref xmin, ref xmax, ref ymin, ref ymax, ref zmin, ref zmax, 
+	                volume += ComputeVolume ( tempNode, ref xmin, ref xmax, ref ymin, ref ymax, ref zmin, ref zmax, 
                         precisione, tipoNodoSelezionato, ref NomeNodo, ref trovatoNodo, ref NomeAssembly, ref trovatoAssembly,
                         VersioneCalcolo );
                     
@@ -917,7 +906,7 @@ namespace PesoSpecifico
                 if ( visibileOSelezionata )
                 {
                     // Direttamente mesh .. non c'è il parent
-                    apprezzamento += node.GetVolume(precisione);
+                    volume += node.GetVolume(precisione);
 
                     SF_Point pMin;
                     SF_Point pMax;
@@ -961,7 +950,7 @@ namespace PesoSpecifico
                 }
             }
 
-            return apprezzamento;
+            return volume;
         }
 
 		private static void Approssima ( ref double inNum, int Quanto )
@@ -971,7 +960,7 @@ namespace PesoSpecifico
 		}
 
         /// <summary>
-        /// Spit a path and file name.
+        /// Split a path and file name.
         /// </summary>
         /// <param name="path">The path and file name as input.</param>
         /// <param name="dir">The folder containing the file.</param>
