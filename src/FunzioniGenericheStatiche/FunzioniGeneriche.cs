@@ -151,11 +151,9 @@ namespace FunzioniGenericheStatiche
         //---------------------------
         public static String DammiPathDatabase()
         {
-            String dirPath = Application.CommonAppDataPath;
-
             // leggo data base in REGISTRY (se non trovato rimedio)
 
-            String dbDaUsare = dirPath;
+            String dbDaUsare = Application.CommonAppDataPath;
             String strVal = (String)Registry.GetValue(@"HKEY_CURRENT_USER\Software\Norvotra\WeightCalculus",
                                                            "DBPath",
                                                            dbDaUsare); // default value

@@ -113,8 +113,7 @@ namespace PesoSpecifico
                 );
                 
 
-                RegistryKey key = Registry.CurrentUser;
-                key = key.CreateSubKey("Software\\Norvotra\\WeightCalculus");
+                RegistryKey key = Registry.CurrentUser.CreateSubKey("Software\\Norvotra\\WeightCalculus");
 
                 fullpath = FunzioniGeneriche.DammiPathDatabase();
                 key.SetValue("DBPath", fullpath);
